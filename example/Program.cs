@@ -29,7 +29,7 @@ while ((line = System.Console.ReadLine()) != null)
     {
         done = words.Length == 0 || Run(words);
     }
-    catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+    catch (Exception e) when (e is FormatException || e is OverflowException || e is IndexOutOfRangeException)
     {
         done = false;
     }

@@ -175,7 +175,11 @@ public static class UnifiedPopup
         System.Console.WriteLine($"Popup: {popup.m_header}\n{popup.m_text}");
     }
 
-    public static void Pop() => m_shown = null;
+    public static void Pop()
+    {
+        m_shown = null;
+        System.Console.WriteLine("Popup closed");
+    }
 
     public static bool Press(bool yes)
     {

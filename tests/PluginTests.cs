@@ -40,9 +40,9 @@ public class PluginTests
     }
 
     [Fact]
-    public void LoadWritesTheSettingsAndLogs()
+    public void LoadWritesTheSettingsAndLogsAndUnloadClosesThePopup()
     {
-        Assert.Equal(Loaded, Run(null, ""));
+        Assert.Equal(Loaded + Popup("Wood x20") + "Popup closed\n", Run(null, OpenOverWood + "key Delete\n"));
         string cfg = File.ReadAllText(Path.Combine(_dir, "BepInEx", "config", "modder.deltt.cfg"));
         Assert.Contains("[General]\n## Key that deletes the hovered item in the open inventory or chest.\nDeleteKey = Delete\n", cfg);
         Assert.Contains("## Show a confirmation popup on the first delete after opening the inventory or a chest.\nConfirmFirstDelete = true\n", cfg);
@@ -61,16 +61,16 @@ public class PluginTests
     {
         string input = OpenOverWood + "item player 1 0 Stone 5\nkey Delete\nlist\nyes\npointer 150 50\nkey Delete\n" +
             "close\nitem player 2 0 Iron\nopen\npointer 250 50\nkey Delete\n";
-        Assert.Equal(Loaded + Popup("Wood x20") + "player 0,0 Wood x20\nplayer 1,0 Stone x5\n" +
-            "TopLeft: Deleted: Wood x20\nTopLeft: Deleted: Stone x5\n" + Popup("Iron"), Run(null, input));
+        Assert.Equal(Loaded + Popup("Wood x20") + "player 0,0 Wood x20\nplayer 1,0 Stone x5\nPopup closed\n" +
+            "TopLeft: Deleted: Wood x20\nTopLeft: Deleted: Stone x5\n" + Popup("Iron") + "Popup closed\n", Run(null, input));
     }
 
     [Fact]
     public void NoEscapeAndClosingKeepTheItem()
     {
         string input = OpenOverWood + "key Delete\nno\nkey Delete\nkey Escape\nkey Delete\nclose\nyes\nlist\n";
-        Assert.Equal(Loaded + Popup("Wood x20") + Popup("Wood x20") + Popup("Wood x20") +
-            "Unknown command or bad argument: yes\nplayer 0,0 Wood x20\n", Run(null, input));
+        Assert.Equal(Loaded + Popup("Wood x20") + "Popup closed\n" + Popup("Wood x20") + "Popup closed\n" +
+            Popup("Wood x20") + "Popup closed\nUnknown command or bad argument: yes\nplayer 0,0 Wood x20\n", Run(null, input));
     }
 
     [Fact]
@@ -89,7 +89,7 @@ public class PluginTests
         string input = OpenOverWood + "set chat on\nkey Delete\nset chat off\nset console on\nkey Delete\nset console off\n" +
             "set field on\nkey Delete\nset field off\ndrag 0 0\nkey Delete\ndrop\nset split on\nkey Delete\nset split off\n" +
             "list\nkey Delete\n";
-        Assert.Equal(Loaded + "player 0,0 Wood x20\n" + Popup("Wood x20"), Run(null, input));
+        Assert.Equal(Loaded + "player 0,0 Wood x20\n" + Popup("Wood x20") + "Popup closed\n", Run(null, input));
     }
 
     [Fact]
