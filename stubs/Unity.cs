@@ -8,14 +8,9 @@ namespace UnityEngine
     public enum KeyCode
     {
         Backspace,
-        Tab,
-        Return,
         Escape,
-        Space,
         Delete,
-        Insert,
-        Home,
-        End
+        Insert
     }
 
     public class Object
