@@ -1,5 +1,3 @@
-using BepInEx.Configuration;
-
 namespace DelTT
 {
     /// <summary>
